@@ -240,7 +240,7 @@ namespace SMS_Smart
                 doc.AppendChild(root);
                 try
                 {
-                    doc.Save(Glb.NAME_ADDRESSBOOKFILE);
+                    doc.Save(path);
                 }
                 catch (Exception ex)
                 {
@@ -350,7 +350,7 @@ namespace SMS_Smart
             string str = Convert.ToString(cbx.Items[cbx.SelectedIndex]);
             char[] delimiterChars = { '(', ')' };
             string[] words = str.Split(delimiterChars, 4);
-            return words[1]; // the second part
+            return words[1].Split('-')[0]; // the second part, before the MCC
         }
 
         public bool ChooseCountryCodeOnCombo(string code, ComboBox cbx)
@@ -362,7 +362,7 @@ namespace SMS_Smart
                 {
                     string str = cbx.GetItemText(cbx.Items[i]);
                     string[] words = str.Split(delimiterChars, 4);
-                    if (Convert.ToInt32(words[1]) == Convert.ToInt32(code)) // find country code
+                    if (Convert.ToInt32(words[1].Split('-')[0]) == Convert.ToInt32(code)) // find country code
                     {
                         cbx.SelectedIndex = i;
                         break;
@@ -850,6 +850,7 @@ namespace SMS_Smart
             if (!Directory.Exists("Folder//Drafts")) Directory.CreateDirectory("Folder//Drafts");
             if (!Directory.Exists("Folder//Sent")) Directory.CreateDirectory("Folder//Sent");
             if (!Directory.Exists("Folder//Deleted")) Directory.CreateDirectory("Folder//Deleted");
+            if (!File.Exists(folderfilepath)) File.WriteAllText(folderfilepath, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Folders><Inbox /><Sent /><Drafts /></Folders>");
         }
 
         public void CreateDialupConnection()
