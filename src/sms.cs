@@ -347,9 +347,8 @@ namespace SMS_Smart
                     nLeft = 0;
                 }
             }
-            // The whole buffer is converted, so unfilled slots come out as '\0' characters after
-            // the text.
-            readable = sAscii.GetString(SrcBArray, 0, count);
+            // Only the nSrcLength characters decoded are converted, not the slack of the buffer.
+            readable = sAscii.GetString(SrcBArray, 0, nSrcLength);
             msgReadable = readable;
             return msgReadable;
         }
