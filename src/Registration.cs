@@ -111,7 +111,8 @@ namespace SMS_Smart
 
 			foreach(string name in SubKeyNames)
 			{
-				if (name.EndsWith("Dbpathm"))
+				// Key names are not case-sensitive, and Mono's registry gives them in lower case.
+				if (name.EndsWith("Dbpathm", StringComparison.OrdinalIgnoreCase))
 				{
 					created=false;
 					break;
