@@ -22,7 +22,7 @@ namespace SMS_Smart
 			To = to;
 			Subject = subject;
 			Text = text;
-			TransactionId = DateTime.Now.Ticks.ToString();
+			TransactionId = Guid.NewGuid().ToString("N");
 		}
 
 		public byte[] GetContent()
