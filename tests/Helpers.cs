@@ -109,6 +109,12 @@ namespace SMS_Smart.Tests
             key.Close();
         }
 
+        /// <summary>Shows the main window, going on with the trial at the reminder.</summary>
+        public static void ContinueTrial(frmMain main)
+        {
+            WhenShown<frmReminder>(r => r.btnLater.PerformClick(), () => { main.Show(); Application.DoEvents(); });
+        }
+
         public override void Dispose()
         {
             Registry.LocalMachine.DeleteSubKeyTree(Key, false);
