@@ -324,6 +324,10 @@ namespace SMS_Smart
 				reminder.btnLater.Enabled = false;
 			}
 			reminder.ShowDialog(this);
+			// Exit on the reminder closes the windows from inside its modal loop, which under Mono
+			// leaves the program's own loop running with no window: end the program.
+			if (IsDisposed)
+				Environment.Exit(0);
 		}
 
 		/// <summary>
