@@ -427,9 +427,9 @@ namespace SMS_Smart
 			}
 			catch (Exception ex)
 			{
-				port.Close();
 				Glb.ConnectingStatus = "disconnected";
-				statusBar1.Text = "Cannot read the phone on port " + Glb.currentPort + ": " + ex.Message + " | " + Glb.ConnectingStatus;
+				statusBar1.Text = (port.IsOpen ? "Cannot read the phone on port " : "Cannot open port ") + Glb.currentPort + ": " + ex.Message + " | " + Glb.ConnectingStatus;
+				port.Close();
 				misc.ReportError(ex.Message + "--Error in reading the phone!");
 			}
 		}

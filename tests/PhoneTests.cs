@@ -63,7 +63,7 @@ namespace SMS_Smart.Tests
         {
             frmMain main = StartWithPort(Path.Combine(Folder, "nophone"));
             main.ReadPhone();
-            Assert.StartsWith("Cannot read the phone on port " + Path.Combine(Folder, "nophone"), Find<StatusBar>(main, "statusBar1").Text);
+            Assert.StartsWith("Cannot open port " + Path.Combine(Folder, "nophone"), Find<StatusBar>(main, "statusBar1").Text);
             Assert.Equal("disconnected", Glb.ConnectingStatus);
             main.Dispose();
         }
