@@ -49,10 +49,11 @@ namespace Phone
                 command.Length = 0;
                 if (cmd.Length == 0)
                     continue;
-                string reply = Answer(cmd.Replace(" ", "").ToUpper());
+                string plain = cmd.Replace(" ", "").ToUpper();
+                string reply = Answer(plain);
                 if (echo)
                     reply = cmd + "\r" + reply;
-                if (cmd.Replace(" ", "").ToUpper() == "ATE0")
+                if (plain == "ATE0")
                     echo = false;
                 byte[] bytes = Encoding.ASCII.GetBytes(reply);
                 output.Write(bytes, 0, bytes.Length);
