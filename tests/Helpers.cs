@@ -34,6 +34,10 @@ namespace SMS_Smart.Tests
             Glb.CountryCode = "Unknown";
             Glb.currentPort = "COM3";
             Glb.currentBaud = "115200";
+            Glb.currentParitycheck = "N";
+            Glb.currentDatabit = "8";
+            Glb.currentStopbit = "1";
+            Glb.DialingNumber = "*99***1#";
             Glb.ReceivingTimeout = 1200;
             Glb.DelayTime = 180;
             Glb.Sorter = new int[3] { 1, 1, -1 };

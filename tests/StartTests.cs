@@ -33,7 +33,6 @@ namespace SMS_Smart.Tests
                     Glb.currentApn, Glb.currentProxy, Glb.currentMmsc, Glb.DialingNumber, Glb.currentUsername, Glb.currentPassword });
             Assert.Equal(2500, Glb.ReceivingTimeout);
             Assert.Equal(60, Glb.DelayTime);
-            Glb.currentParitycheck = "N"; Glb.currentDatabit = "8"; Glb.currentStopbit = "1"; Glb.DialingNumber = "*99***1#";
         }
 
         [Fact]
