@@ -529,9 +529,8 @@ namespace SMS_Smart
             XmlElement root = xDoc.DocumentElement;
 
             // An existing match is skipped rather than duplicated, and true is returned either
-            // way. Inbox matches on the message timestamp and Sent on the PDU. savingTime4Draft is
-            // reset to the current time for every folder, so a draft only matches an entry saved
-            // under the same time string.
+            // way. Inbox matches on the message timestamp, Sent and Drafts on the PDU. A new draft
+            // is stored with the current time, to which savingTime4Draft is reset.
             bool messageStored = false;
             string inbox_xpath = "";
             string sent_xpath = "";
@@ -544,7 +543,7 @@ namespace SMS_Smart
                 //>Sent
                 sent_xpath = "/Folders/Sent/Message[Content='" + this.codedStream + "']";
                 //>Draft
-                drafts_xpath = "/Folders/Drafts/Message[@Time='" + savingTime4Draft + "']";
+                drafts_xpath = "/Folders/Drafts/Message[Content='" + this.codedStream + "']";
             }
 
             XmlNode node = null;

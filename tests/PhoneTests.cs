@@ -39,6 +39,8 @@ namespace SMS_Smart.Tests
                 Assert.False(socat.HasExited, socat.HasExited ? socat.StandardError.ReadToEnd() : "");
                 frmMain main = StartWithPort(link);
                 main.ReadPhone();
+                Thread.Sleep(1000); // a second read, as the refresh timer's, comes later and adds no copy
+                main.ReadPhone();
 
                 Assert.Equal(new[] { "Motorola", "C650", "R1.2.3", "351234567890123", "86", "China, People's Republic of", "8613800100500" },
                     new[] { Glb.Make, Glb.Model, Glb.Version, Glb.Imei, Glb.CountryCode, Glb.CountryName, Glb.CSCANumber });
