@@ -362,7 +362,8 @@ namespace SMS_Smart
             AT_E0 = "AT E0\r"; 
         }
         /// <summary>
-        /// Here the colon and comma split makes index 3 the operator field.
+        /// Here the colon and comma split makes index 3 the operator field. A reply with fewer
+        /// fields, as from a handset that is not registered, gives "Unknown".
         /// </summary>
         public override string ParseAtcops(string para)
         {
@@ -377,7 +378,7 @@ namespace SMS_Smart
             ls = ls.Replace("OK", "");
 
             string[] ls1 = ls.Split(Delimiter, 5);
-            return ls1[3];
+            return ls1.Length > 3 ? ls1[3] : "Unknown";
         }
 
        

@@ -18,7 +18,8 @@ namespace SMS_Smart
 
 		/// <summary>
 		/// Returns the fourth field after splitting on ':' and ','. For example, +COPS: 0,0,"Net"
-		/// gives "Net" with its quotes. Fewer than four fields throws.
+		/// gives "Net" with its quotes. Fewer than four fields, as from a handset that is not
+		/// registered, give "Unknown".
 		/// </summary>
 		public override string ParseAtcops(string para)
 		{
@@ -31,7 +32,7 @@ namespace SMS_Smart
 			para1=para1.Replace("\n","");
 			para1=para1.Replace("OK","");
 			ary=para1.Split(sp,5);
-			return ary[3];
+			return ary.Length>3 ? ary[3] : "Unknown";
 		}
 
 

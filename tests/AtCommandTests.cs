@@ -16,6 +16,8 @@ namespace SMS_Smart.Tests
             Assert.Equal("\"China Mobile\"", new AtMotorola().ParseAtcops(cops));
             Assert.Equal("\"China Mobile\"", new AtSiemens().ParseAtcops(cops));
             Assert.Equal("Unknown", new AtMotorola().ParseAtcops("\r\nERROR\r\n"));
+            Assert.Equal("Unknown", new AtMotorola().ParseAtcops("\r\n+COPS: 0" + Ok));
+            Assert.Equal("Unknown", new AtSiemens().ParseAtcops("\r\n+COPS: 0" + Ok));
             Assert.Throws<IndexOutOfRangeException>(() => new AtCommon().ParseAtcops("\r\nOK\r\n"));
         }
 
