@@ -285,7 +285,7 @@ namespace SMS_Smart
                 }
                 else
                 {
-                    SrcBArray[j] = Convert.ToByte(((pSrc[i] << (8 - nChar)) | nTmp));// as an array of byte of encoded
+                    SrcBArray[j] = (byte)((pSrc[i] << (8 - nChar)) | nTmp);// as an array of byte of encoded; the bits cut off here go on in nTmp
                     nTmp = Convert.ToByte(pSrc[i] >> nChar);
                     j++;
                     nDst++;
@@ -293,6 +293,14 @@ namespace SMS_Smart
                 i++;
                 nSrc++;
             }
+            // The bits still held from the last character make one more byte; a whole eight leave none.
+            if (nSrcLength % 8 != 0)
+            {
+                SrcBArray[j] = nTmp;
+                nDst++;
+            }
+            // Kept as hex without the length octet, the form ContentDecode7bit reads.
+            msgEncoded = BitConverter.ToString(SrcBArray, 0, nDst).Replace("-", "");
             return nDst;
         }
         /// <summary>

@@ -56,6 +56,9 @@ namespace SMS_Smart.Tests
             Assert.True(gsm.parseStream());
             Assert.Equal("hellohello", gsm.msgReadable);
             Assert.Equal("2026-12-14 15:33:00", gsm.tpSCTS);
+            SMS packed = new SMS("", null, "Draft", "Unknown");
+            Assert.Equal(9, packed.ContentEncode7bit(gsm.msgReadable, 10));
+            Assert.Equal(gsm.msgEncoded, packed.msgEncoded);
             Assert.False(new SMS(InboxUcs2.Substring(0, 30), null, "Read", "Unknown").parseStream());
         }
 
