@@ -96,14 +96,17 @@ using Microsoft.Win32;
                 reqstream.Write(data, 0, data.Length);        
                 // The stream is closed before GetResponse, which completes the upload.
                 reqstream.Close();                
-                System.Net.WebResponse webresponse = webreq.GetResponse();
-                System.Net.HttpWebResponse httpresponse = (System.Net.HttpWebResponse)webresponse;
-                if (System.Net.HttpStatusCode.OK == httpresponse.StatusCode)
+                // Closing the response, whatever its status, gives its connection back for the next send.
+                using (System.Net.WebResponse webresponse = webreq.GetResponse())
                 {
-                    System.IO.Stream respstream = webresponse.GetResponseStream();
-                    System.IO.StreamReader sreader = new System.IO.StreamReader(respstream);
-                    string sline = sreader.ReadToEnd();
-                    return sline;
+                    System.Net.HttpWebResponse httpresponse = (System.Net.HttpWebResponse)webresponse;
+                    if (System.Net.HttpStatusCode.OK == httpresponse.StatusCode)
+                    {
+                        System.IO.Stream respstream = webresponse.GetResponseStream();
+                        System.IO.StreamReader sreader = new System.IO.StreamReader(respstream);
+                        string sline = sreader.ReadToEnd();
+                        return sline;
+                    }
                 }
 
             }

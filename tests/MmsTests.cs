@@ -46,6 +46,9 @@ namespace SMS_Smart.Tests
                 sender.SetMMSC("http://mmsc.invalid/");
                 sender.SetProxy("127.0.0.1:" + port);
                 Assert.Contains(second.TransactionId, sender.Send(second));
+                // Sending again finds a connection only when the answers before it were closed.
+                for (int i = 0; i < 2; i++)
+                    Assert.Contains(first.TransactionId, sender.Send(first));
 
                 foreach (MMessage mm in new[] { first, second })
                 {
