@@ -109,6 +109,9 @@ namespace SMS_Smart
             ArrayList al = new ArrayList();
 
             RegistryKey tmpKey = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM", false);
+            // The key is there only while the machine has a serial port.
+            if (tmpKey == null)
+                return al;
             valueNames = tmpKey.GetValueNames();
 
             for (int i = 0; i < tmpKey.ValueCount; i++)

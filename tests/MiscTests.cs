@@ -49,6 +49,7 @@ namespace SMS_Smart.Tests
             Assert.Equal("COM2", misc.TrimPortName("COM2\\Serial Port"));
             bool hadHardware = Registry.LocalMachine.OpenSubKey("HARDWARE") != null;
             Assert.Null(Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM"));
+            Assert.Empty(misc.ListPorts());
             Assert.Equal("COM3", misc.GetLastPort());
             try
             {
