@@ -644,8 +644,10 @@ namespace SMS_Smart
 
             XmlElement root = xDoc.DocumentElement;
             XmlNodeList nodes = root.SelectNodes(xpath);
-            foreach (XmlNode node in nodes)
+            // Count reads the whole list before any removal, so no copy is skipped.
+            for (int i = nodes.Count - 1; i >= 0; i--)
             {
+                XmlNode node = nodes[i];
                 if (node.SelectSingleNode("Content").InnerText == codedStream)
                 {
                     folder.RemoveChild(node);
