@@ -142,15 +142,16 @@ using Microsoft.Win32;
                 // selected rectangles are inset by one pixel at the top and two in height.
                 Rectangle r = new Rectangle(e.Bounds.X + 0, e.Bounds.Y + 0,
                     e.Bounds.Width, e.Bounds.Height - 1);            
-                e.Graphics.FillRectangle(new SolidBrush(Glb.MainColor), r);
-                e.Graphics.DrawRectangle(new Pen(Glb.MainColor), r);            
+                using (SolidBrush b = new SolidBrush(Glb.MainColor)) e.Graphics.FillRectangle(b, r);
+                using (Pen p = new Pen(Glb.MainColor)) e.Graphics.DrawRectangle(p, r);            
             }
          
             StringFormat sf = new StringFormat();
             sf.LineAlignment = StringAlignment.Center;
             sf.Alignment = StringAlignment.Center;
             //draw the text on top of the highlight.
-            e.Graphics.DrawString(mi.Text,Glb.menuFont, new SolidBrush(Glb.TextColor), (RectangleF)e.Bounds, sf);
+            using (SolidBrush tb = new SolidBrush(Glb.TextColor)) e.Graphics.DrawString(mi.Text,Glb.menuFont, tb, (RectangleF)e.Bounds, sf);
+            sf.Dispose();
  
         }
  
@@ -164,8 +165,9 @@ using Microsoft.Win32;
  
  
             e.Graphics.FillRectangle(b, r);
+            b.Dispose();
             //draw an outline.
-            e.Graphics.DrawRectangle(new Pen(Color.Black), r);
+            e.Graphics.DrawRectangle(Pens.Black, r);
         }
         private static  void DrawSelectionRect(DrawItemEventArgs e, MenuItem mi)
         {
@@ -176,7 +178,8 @@ using Microsoft.Win32;
             SolidBrush b = new SolidBrush(Color.LightGray);
  
             e.Graphics.FillRectangle(b, r);
-            e.Graphics.DrawRectangle(new Pen(Color.Black), r);
+            b.Dispose();
+            e.Graphics.DrawRectangle(Pens.Black, r);
         }
     }
 } 
