@@ -197,9 +197,10 @@ namespace SMS_Smart
         {
             bool r;
             r = false;
+            XmlTextWriter tw = null;
             try
             {
-                XmlTextWriter tw = new XmlTextWriter(filename, System.Text.Encoding.UTF8);
+                tw = new XmlTextWriter(filename, System.Text.Encoding.UTF8);
                 tw.WriteStartDocument(true);
                 tw.WriteStartElement("Configuration", "con");
                 tw.WriteElementString("Modem", appname, modemname);
@@ -226,6 +227,12 @@ namespace SMS_Smart
                 MessageBox.Show(ep.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 ReportError(ep.Message +"--Error in writing config to file!");
                 r = false;
+            }
+            finally
+            {
+                // A write that throws still leaves the file closed.
+                if (tw != null)
+                    tw.Close();
             }
             return r;
         }
@@ -687,7 +694,8 @@ namespace SMS_Smart
         public void ReportError(string str)
         {
             glbErrorStr = str;
-            Thread t = new Thread(new ThreadStart(ReportErrorMain));
+            // The thread runs on a copy, so a report made right after cannot overwrite this one's text.
+            Thread t = new Thread(new ThreadStart(((Misc)MemberwiseClone()).ReportErrorMain));
             t.IsBackground = true;
             if (t.IsAlive == false)
             {
@@ -700,7 +708,7 @@ namespace SMS_Smart
             string forreg = "[" + Glb.NAME_APP + Glb.VERSION + "]" + glbErrorStr;
             try
             {
-                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + forreg + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME +"&fromuser="+Glb.USERNAME +"&make="+ Glb.Make + "&model=" + Glb.Model + "&infotype=error";
+                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + Uri.EscapeDataString(forreg) + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME +"&fromuser="+Glb.USERNAME +"&make="+ Glb.Make + "&model=" + Glb.Model + "&infotype=error";
                 HttpWebRequest aRequest = (HttpWebRequest)WebRequest.Create(strUrl);
                 HttpWebResponse aResponse = (HttpWebResponse)aRequest.GetResponse();
                 aResponse.Close();
@@ -715,7 +723,8 @@ namespace SMS_Smart
         {
             glbErrorStr = str;
             glbCC = cc;
-            Thread t = new Thread(new ThreadStart(ReportErrorMainCC));
+            // The thread runs on a copy, so a report made right after cannot overwrite this one's text.
+            Thread t = new Thread(new ThreadStart(((Misc)MemberwiseClone()).ReportErrorMainCC));
             t.IsBackground = true;
             if (t.IsAlive == false)
             {
@@ -729,7 +738,7 @@ namespace SMS_Smart
             CookieContainer cc = glbCC;
             try
             {
-                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + forreg + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME + "&fromuser=" + Glb.USERNAME + "&make=" + Glb.Make + "&model=" + Glb.Model + "&infotype=error";
+                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + Uri.EscapeDataString(forreg) + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME + "&fromuser=" + Glb.USERNAME + "&make=" + Glb.Make + "&model=" + Glb.Model + "&infotype=error";
                 HttpWebRequest aRequest = (HttpWebRequest)WebRequest.Create(strUrl);
                 aRequest.CookieContainer = cc;
                 HttpWebResponse aResponse = (HttpWebResponse)aRequest.GetResponse();
@@ -746,7 +755,8 @@ namespace SMS_Smart
         {
             glbErrorStr = str;
             glbCC = cc;
-            Thread t = new Thread(new ThreadStart(ReportSuccMain));
+            // The thread runs on a copy, so a report made right after cannot overwrite this one's text.
+            Thread t = new Thread(new ThreadStart(((Misc)MemberwiseClone()).ReportSuccMain));
             t.IsBackground = true;
             if (t.IsAlive == false)
             {
@@ -760,7 +770,7 @@ namespace SMS_Smart
             CookieContainer cc = glbCC;
             try
             {
-                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + forreg + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME + "&fromuser=" + Glb.USERNAME + "&make=" + Glb.Make + "&model=" + Glb.Model + "&infotype=succ";
+                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + Uri.EscapeDataString(forreg) + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME + "&fromuser=" + Glb.USERNAME + "&make=" + Glb.Make + "&model=" + Glb.Model + "&infotype=succ";
                 HttpWebRequest aRequest = (HttpWebRequest)WebRequest.Create(strUrl);
                 aRequest.CookieContainer = cc;
                 HttpWebResponse aResponse = (HttpWebResponse)aRequest.GetResponse();
@@ -776,7 +786,8 @@ namespace SMS_Smart
         {
             glbErrorStr = "[" + Glb.NAME_APP + " " + Glb.VERSION + "]" + str;
             glbCC = cc;
-            Thread t = new Thread(new ThreadStart(ReportRegMainCC));
+            // The thread runs on a copy, so a report made right after cannot overwrite this one's text.
+            Thread t = new Thread(new ThreadStart(((Misc)MemberwiseClone()).ReportRegMainCC));
             t.IsBackground = true;
             if (t.IsAlive == false)
             {
@@ -789,7 +800,7 @@ namespace SMS_Smart
             CookieContainer cc = glbCC;
             try
             {
-                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + glbErrorStr + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME + "&fromuser=" + Glb.USERNAME + "&make=" + Glb.Make + "&model=" + Glb.Model + "&infotype=reg";
+                string strUrl = Glb.URL_COLLECTINFO + "?infocode=" + Uri.EscapeDataString(glbErrorStr) + "&cmd=collect" + "&hostname=" + Glb.HOSTNAME + "&fromuser=" + Glb.USERNAME + "&make=" + Glb.Make + "&model=" + Glb.Model + "&infotype=reg";
                 HttpWebRequest aRequest = (HttpWebRequest)WebRequest.Create(strUrl);
                 aRequest.CookieContainer = cc;
                 HttpWebResponse aResponse = (HttpWebResponse)aRequest.GetResponse();
@@ -819,11 +830,13 @@ namespace SMS_Smart
         {
             try
             {
-                FileStream s = new FileStream(_filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-                System.Runtime.Serialization.Formatters.Soap.SoapFormatter formatter = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
-                MMessage newmmessage = (MMessage)formatter.Deserialize(s);
-                s.Close();
-                return newmmessage;
+                using (FileStream s = new FileStream(_filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    System.Runtime.Serialization.Formatters.Soap.SoapFormatter formatter = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
+                    MMessage newmmessage = (MMessage)formatter.Deserialize(s);
+                    s.Close();
+                    return newmmessage;
+                }
             }
             catch(Exception ep)
             {
