@@ -95,7 +95,7 @@ namespace SMS_Smart
 			this.txtKey.Name = "txtKey";
 			this.txtKey.Size = new System.Drawing.Size(224, 21);
 			this.txtKey.TabIndex = 1;
-			this.txtKey.TextChanged += new System.EventHandler(this.txtCode_TextChanged);
+			this.txtKey.TextChanged += new System.EventHandler(this.txtKey_TextChanged);
 			// 
 			// btnExit
 			// 
@@ -104,7 +104,7 @@ namespace SMS_Smart
 			this.btnExit.Size = new System.Drawing.Size(110, 23);
 			this.btnExit.TabIndex = 2;
 			this.btnExit.Text = "Exit";
-			this.btnExit.Click += new System.EventHandler(this.button1_Click);
+			this.btnExit.Click += new System.EventHandler(this.btnExit_Click);
 			// 
 			// label1
 			// 
@@ -129,7 +129,7 @@ namespace SMS_Smart
 			this.btnLater.Size = new System.Drawing.Size(110, 23);
 			this.btnLater.TabIndex = 5;
 			this.btnLater.Text = "Continue Trial";
-			this.btnLater.Click += new System.EventHandler(this.button2_Click);
+			this.btnLater.Click += new System.EventHandler(this.btnLater_Click);
 			// 
 			// btnFinish
 			// 
@@ -187,14 +187,14 @@ namespace SMS_Smart
 		}
 		#endregion
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnExit_Click(object sender, System.EventArgs e)
 		{
 			// Ends the whole application, not just this dialog. With no control box, this button,
 			// Continue Trial and Register are the only ways to leave the dialog.
 			Application.Exit();
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void btnLater_Click(object sender, System.EventArgs e)
 		{
 			// Opacity is a double where 1.0 is fully opaque, and larger values are treated as
 			// fully opaque.
@@ -283,14 +283,14 @@ namespace SMS_Smart
 
 		private void txtEmail_TextChanged(object sender, System.EventArgs e)
 		{
-			// Register is enabled only when both trimmed fields are non-empty. txtCode_TextChanged
+			// Register is enabled only when both trimmed fields are non-empty. txtKey_TextChanged
 			// repeats this rule, so the two handlers must be kept the same.
 			if (txtKey.Text.Trim() !="" && txtEmail.Text.Trim() != "")
 				btnFinish.Enabled			= true;
 			else btnFinish.Enabled			= false;
 		}
 
-		private void txtCode_TextChanged(object sender, System.EventArgs e)
+		private void txtKey_TextChanged(object sender, System.EventArgs e)
 		{
 			if (txtKey.Text.Trim() !="" && txtEmail.Text.Trim() != "")
 				btnFinish.Enabled			= true;
