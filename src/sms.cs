@@ -104,7 +104,7 @@ namespace SMS_Smart
                     tpDCS = codedStream.Substring(pos, 2); pos = pos + 2;
                     // The timestamp is always 7 octets (14 hex characters), and parseTimeStamp
                     // reads only the first 12.
-                    tpSCTSEncoded = codedStream.Substring(pos, 14 - 0); pos = pos + (14 - 0);
+                    tpSCTSEncoded = codedStream.Substring(pos, 14); pos = pos + 14;
                     parseTimeStamp();
                     tpUDLHexStr = codedStream.Substring(pos, 2); pos = pos + 2;
                     tpUDL = HexStrToInt(tpUDLHexStr);
@@ -271,14 +271,14 @@ namespace SMS_Smart
         {
             int nSrc, nDst, nChar;
             byte[] SrcBArray = new byte[pSrc.Length];
-            byte nTmp = (byte)(0);
+            byte nTmp = 0;
             nSrc = 0;
             nDst = 0;
             int i = 0;
             int j = 0;
             while (nSrc < nSrcLength)
             {
-                nChar = nSrc & 7;//mod 7
+                nChar = nSrc & 7;//mod 8
                 if (0 == nChar)
                 {
                     nTmp = Convert.ToByte(pSrc[i]);
@@ -304,7 +304,7 @@ namespace SMS_Smart
             return nDst;
         }
         /// <summary>
-        /// decode gwlsm encoded msg
+        /// decode GSM 7-bit encoded msg
         /// </summary>
         /// <param name="codedstr"></param>
         /// <param name="nSrcLength"></param>
@@ -325,23 +325,21 @@ namespace SMS_Smart
             byte bTmp;
             nSrc = 0;
             nDst = 0;
-            int i = 0;
             int j = 0;
             nByte = 0;
             nLeft = 0;
             // The octets read are the septets less one per full eight: 8 septets read 7 octets,
             // and 10 septets read 9.
-            int test = nSrcLength / 8;
+            int nFullGroups = nSrcLength / 8;
             
-            while (nSrc < nSrcLength-test)
+            while (nSrc < nSrcLength-nFullGroups)
             {
-                string teststr=codedstr.Substring(nSrc * 2, 2);
-                bTmp = Convert.ToByte(HexStrToInt(teststr));		// get a byte of content
+                string octetHex=codedstr.Substring(nSrc * 2, 2);
+                bTmp = Convert.ToByte(HexStrToInt(octetHex));		// get a byte of content
                 
                 SrcBArray[j] = Convert.ToByte(((bTmp << nByte) | nLeft) & 0x7f);//eg:79=>14|01=>0xf9
                 nLeft = Convert.ToByte(bTmp >> (7 - nByte));//0x01
 
-                i++;
                 j++;
                 nByte++;
                 nSrc++;
@@ -349,7 +347,7 @@ namespace SMS_Smart
                 // eighth character before the shift restarts.
                 if (nByte == 7)
                 {
-                    SrcBArray[j] = Convert.ToByte(nLeft); i++;//!!must j++,and nByte=0
+                    SrcBArray[j] = nLeft;//!!must j++,and nByte=0
                     j++;
                     nByte = 0;
                     nLeft = 0;
@@ -430,7 +428,7 @@ namespace SMS_Smart
             if (c <= '9' && c >= '0')		//between '0' to '9'
                 n = c - '0';
             else if (c <= 'F' && c >= 'A')	//between 'A' to 'F'
-                n = c - 65 + 10;
+                n = c - 'A' + 10;
             return n;
         }
         /// <summary>
@@ -453,7 +451,7 @@ namespace SMS_Smart
             if (str[i] <= '9' && str[i] >= '0')		//between '0' to '9'
                 n = str[i] - '0';
             else if (str[i] <= 'F' && str[i] >= 'A')	//between 'A' to 'F'
-                n = str[i] - 65 + 10;
+                n = str[i] - 'A' + 10;
             result += Convert.ToDouble(n);
             return Convert.ToInt32(result);
         }
@@ -499,8 +497,7 @@ namespace SMS_Smart
                 }
             }
             //check if last character is 'F'
-            string stay = "F";
-            char[] charSeparator = stay.ToCharArray();
+            char[] charSeparator = { 'F' };
             string[] result = decoded.Split(charSeparator, 10);
             return result[0];
         }
@@ -556,24 +553,24 @@ namespace SMS_Smart
 
             XmlNode node = null;
             string timestr = null;
-            string timestr2 = null;
+            string numberstr = null;
             if (foldername == "Inbox")
             {
                 node = root.SelectSingleNode(inbox_xpath);
                 timestr = tpSCTS;
-                timestr2 = fromNumber;
+                numberstr = fromNumber;
             }
             if (foldername == "Sent")
             {
                 node = root.SelectSingleNode(sent_xpath);
                 timestr = sendingTime4Sent;
-                timestr2 = toNumber;
+                numberstr = toNumber;
             }
             if (foldername == "Drafts")
             {
                 node = root.SelectSingleNode(drafts_xpath);
                 timestr = savingTime4Draft;
-                timestr2 = toNumber;
+                numberstr = toNumber;
             }
             if (node != null)
                 messageStored = true;//exist
@@ -584,7 +581,7 @@ namespace SMS_Smart
                 // root holding the folders.
                 XmlNode folder = xDoc.ChildNodes.Item(1).SelectSingleNode(foldername);
                 XmlElement elem_message = xDoc.CreateElement("Message");
-                elem_message.SetAttribute("Number", timestr2);
+                elem_message.SetAttribute("Number", numberstr);
                 elem_message.SetAttribute("Time", timestr);
 
                 
