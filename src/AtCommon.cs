@@ -171,7 +171,6 @@ namespace SMS_Smart
         /// </summary>
         public  string ParseAtcsca(string para)
         {
-            string scaStr;
             if (-1 != para.IndexOf("ERROR"))
                 return "Unknown";
             try
@@ -181,13 +180,11 @@ namespace SMS_Smart
                 msgCs[1] = msgCs[1].Replace(" ", "");
                 msgCs[1] = msgCs[1].Replace("\"", "");
                 msgCs[1] = msgCs[1].Replace("+", "");
-                scaStr = msgCs[1];
-                return scaStr;
+                return msgCs[1];
             }
             catch
             {
-                scaStr = "Unknown";
-                return scaStr;
+                return "Unknown";
             }
         } 
         /// <summary>
@@ -289,11 +286,8 @@ namespace SMS_Smart
                     return ok;
             try
             {
-                string a_1 = "\n";
-                string a_2 = ",";
                 char[] delout = { '+' };
-                char[] delout1 = a_1.ToCharArray();
-                char[] delout2 = a_2.ToCharArray();
+                char[] delout1 = { '\n' };
                 
                 // Index 0 holds the text before the first '+', so the loop starts at 1. A '+'
                 // inside the message text also starts a new piece.
@@ -308,8 +302,6 @@ namespace SMS_Smart
                             // The entry's second line is taken as the message data, so an entry
                             // with no line break throws and ends the whole parse.
                             string[] sout = messstream[i].Split(delout1, 5);
-                            string[] sout1 = sout[0].Split(delout2, 6);
-                            string gms = _numindi;
 
                             string confirmState = null;
                             string folderStr = null;
@@ -326,12 +318,12 @@ namespace SMS_Smart
                                 confirmState = "Unread";
                                 folderStr = "Inbox";
                             }
-                            else if (gms == "2")
+                            else if (_numindi == "2")
                             {
                                 confirmState = "Draft";
                                 folderStr = "Drafts";
                             }
-                            else if (gms == "3")
+                            else if (_numindi == "3")
                             {
                                 confirmState = "Sent";
                                 folderStr = "Sent";
@@ -449,11 +441,8 @@ namespace SMS_Smart
                 return ok;
             try
             {
-                string a_1 = "\n";
-                string a_2 = ",";
                 char[] delout = {'+' };
-                char[] delout1 = a_1.ToCharArray();
-                char[] delout2 = a_2.ToCharArray();
+                char[] delout1 = { '\n' };
 
                 string[] messstream = bulkstr.Split(delout, 200);
 
@@ -465,8 +454,8 @@ namespace SMS_Smart
                         {
                             string[] sout = messstream[i].Split(delout1, 5);
 
-                            string sr = "";
-                            string hh = "";
+                            string pduLine = "";
+                            string stripped = "";
 
                             char[] delout3 = { ':', ',' };
                             for (int j = 0; j < sout.Length; j++)
@@ -478,12 +467,11 @@ namespace SMS_Smart
                                 }
                                 else
                                 {
-                                    hh = sout[j].Replace("\r", "").Replace("\n", "").Replace(" ", "").Replace("OK", "").Trim();
-                                    if (hh != "")
-                                        sr = sout[j];
+                                    stripped = sout[j].Replace("\r", "").Replace("\n", "").Replace(" ", "").Replace("OK", "").Trim();
+                                    if (stripped != "")
+                                        pduLine = sout[j];
                                 }
                             }
-                            string gms = _numindi;
 
                             string confirmState = null;
                             string folderStr = null; 
@@ -498,18 +486,18 @@ namespace SMS_Smart
                                 confirmState = "Unread";
                                 folderStr = "Inbox";
                             }
-                            else if (gms == "2")
+                            else if (_numindi == "2")
                             {
                                 confirmState = "Draft";
                                 folderStr = "Drafts";
                             }
-                            else if (gms == "3")
+                            else if (_numindi == "3")
                             {
                                 confirmState = "Sent";
                                 folderStr = "Sent";
                             }
 
-                            SMS sms1 = new SMS(sr, null, confirmState, Glb.CountryCode);
+                            SMS sms1 = new SMS(pduLine, null, confirmState, Glb.CountryCode);
                             sms1.parseStream();
                             sms1.StoreSMS2Folder(folderStr, Glb.PathFolderFile);
                         }
