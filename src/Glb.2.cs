@@ -140,7 +140,7 @@ using Microsoft.Win32;
             {
                 // The normal background is one pixel shorter than the bounds. The hover and
                 // selected rectangles are inset by one pixel at the top and two in height.
-                Rectangle r = new Rectangle(e.Bounds.X + 0, e.Bounds.Y + 0,
+                Rectangle r = new Rectangle(e.Bounds.X, e.Bounds.Y,
                     e.Bounds.Width, e.Bounds.Height - 1);            
                 using (SolidBrush b = new SolidBrush(Glb.MainColor)) e.Graphics.FillRectangle(b, r);
                 using (Pen p = new Pen(Glb.MainColor)) e.Graphics.DrawRectangle(p, r);            
@@ -150,14 +150,14 @@ using Microsoft.Win32;
             sf.LineAlignment = StringAlignment.Center;
             sf.Alignment = StringAlignment.Center;
             //draw the text on top of the highlight.
-            using (SolidBrush tb = new SolidBrush(Glb.TextColor)) e.Graphics.DrawString(mi.Text,Glb.menuFont, tb, (RectangleF)e.Bounds, sf);
+            using (SolidBrush tb = new SolidBrush(Glb.TextColor)) e.Graphics.DrawString(mi.Text,Glb.menuFont, tb, e.Bounds, sf);
             sf.Dispose();
  
         }
  
         private static void DrawHoverRect(DrawItemEventArgs e, MenuItem mi)
         {
-            Rectangle r = new Rectangle(e.Bounds.X + 0, e.Bounds.Y + 1,
+            Rectangle r = new Rectangle(e.Bounds.X, e.Bounds.Y + 1,
                e.Bounds.Width, e.Bounds.Height - 2);
             //fill it with the highlight color.
  
@@ -171,7 +171,7 @@ using Microsoft.Win32;
         }
         private static  void DrawSelectionRect(DrawItemEventArgs e, MenuItem mi)
         {
-            Rectangle r = new Rectangle(e.Bounds.X + 0, e.Bounds.Y + 1,
+            Rectangle r = new Rectangle(e.Bounds.X, e.Bounds.Y + 1,
                  e.Bounds.Width, e.Bounds.Height - 2);
  
  

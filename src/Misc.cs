@@ -320,9 +320,8 @@ namespace SMS_Smart
                         checkresult = false;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string exstr = ex.Message;
                     checkresult = false;
                 }
                 if (checkresult == false) MessageBox.Show("Please enter valid number!", "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
