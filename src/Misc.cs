@@ -833,7 +833,6 @@ namespace SMS_Smart
                 {
                     System.Runtime.Serialization.Formatters.Soap.SoapFormatter formatter = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
                     MMessage newmmessage = (MMessage)formatter.Deserialize(s);
-                    s.Close();
                     return newmmessage;
                 }
             }
